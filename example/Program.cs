@@ -55,7 +55,10 @@ public static class Program
                 Engine.keys.Remove(key);
                 break;
             case "wait":
-                Frames((int)Math.Round(double.Parse(a[1]) / Engine.step));
+                Frames((int)Math.Round(double.Parse(a[1]) / Engine.frameLength));
+                break;
+            case "fps":
+                Engine.frameLength = 1.0 / int.Parse(a[1]);
                 break;
             case "touch":
                 var other = Find(a[2]).GetComponent<Collider2D>();

@@ -59,13 +59,13 @@ public class ProceduralGeneration : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    void requestDataServerRpc()
+    void requestDataServerRpc(ServerRpcParams serverRpcParams = default)
     {
-        buildMapClientRpc(mapData);
+        buildMapClientRpc(mapData, new ClientRpcParams { Send = new ClientRpcSendParams { TargetClientIds = new[] { serverRpcParams.Receive.SenderClientId } } });
     }
     
     [ClientRpc]
-    void buildMapClientRpc(float[] mapData)
+    void buildMapClientRpc(float[] mapData, ClientRpcParams clientRpcParams = default)
     {
         // Host already has the shape; rebuilding would insert the points twice.
         if (NetworkManager.Singleton.IsServer)

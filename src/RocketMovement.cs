@@ -40,7 +40,7 @@ public class RocketMovement : NetworkBehaviour
         fuelRef.GetComponent<fuel_bar>().setReference(gameObject);
     }
     
-    void Update()
+    void FixedUpdate()
     {
         if (!IsOwner)
         {
@@ -71,6 +71,7 @@ public class RocketMovement : NetworkBehaviour
         {
             if (!noFuelCountdown)
             {
+                noFuelCountdown = true;
                 noFuelCountdownServerRpc();
             }
         }

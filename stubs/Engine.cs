@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's player loop: the objects of the loaded scenes, frames on a game
-// clock, held keys and the scene builders that the start (example/) registers. No physics or rendering.
+// clock (FixedUpdate each 0.02 s of it, whatever a frame's length), held keys and the scene builders
+// that the start (example/) registers. No physics or rendering.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -9,8 +10,9 @@ namespace UnityEngine
     public static class Engine
     {
         public const double step = 0.02;
+        public static double frameLength;
         internal static double time;
-        static int frame;
+        static double fixedTime;
         internal static string scene = "";
         internal static string loading;
         internal static List<GameObject> roots = new List<GameObject>();
@@ -21,7 +23,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            time = frame = 0;
+            time = fixedTime = 0;
+            frameLength = step;
             scene = "";
             loading = null;
             roots.Clear();
@@ -35,11 +38,14 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            time = ++frame * step;
+            time += frameLength;
             if (loading != null) Load();
             var scripts = All().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (var s in scripts)
                 if (!s.started && Runs(s)) { s.started = true; Call(s, "Start"); }
+            for (; fixedTime + step <= time + 1e-6; fixedTime += step)
+                foreach (var s in scripts)
+                    if (s.started && Runs(s)) Call(s, "FixedUpdate");
             foreach (var s in scripts)
                 if (s.started && Runs(s)) Call(s, "Update");
             foreach (var c in coroutines.ToList())

@@ -25,6 +25,16 @@ namespace Unity.Netcode
         public ServerRpcReceiveParams Receive;
     }
 
+    public struct ClientRpcSendParams
+    {
+        public IReadOnlyList<ulong> TargetClientIds;
+    }
+
+    public struct ClientRpcParams
+    {
+        public ClientRpcSendParams Send;
+    }
+
     public enum NetworkVariableReadPermission { Everyone, Owner }
     public enum NetworkVariableWritePermission { Server, Owner }
 

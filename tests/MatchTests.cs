@@ -47,7 +47,7 @@ public class MatchTests : GameTest
         Do("click NetworkButtons Client");
         var client = Object.Instantiate(Scenes.Map, new Vector3(0, -4.56f, 0), Quaternion.identity).GetComponent<ProceduralGeneration>();
         Do("wait 0");
-        typeof(ProceduralGeneration).GetMethod("buildMapClientRpc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(client, new[] { heights });
+        typeof(ProceduralGeneration).GetMethod("buildMapClientRpc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(client, new[] { heights, new ClientRpcParams() });
         Assert.Equal(terrain, client.GetComponent<SpriteShapeController>().spline.ToString());
     }
 
@@ -77,6 +77,9 @@ public class MatchTests : GameTest
         var bar = GameObject.Find("Fuel Bar(Clone)").transform;
         Assert.Equal(new Vector3(-6.5f, -1, -0.5f), bar.position);
         Assert.Equal(movement.fuel.Value / 100, bar.localScale.y, 4);
+        float fuel = movement.fuel.Value;
+        Do("fps 100", "hold W 20");
+        Assert.Equal(fuel - 0.05, movement.fuel.Value, 3);
     }
 
     [Fact]
