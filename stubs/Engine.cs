@@ -43,11 +43,8 @@ namespace UnityEngine
             var scripts = All().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (var s in scripts)
                 if (!s.started && Runs(s)) { s.started = true; Call(s, "Start"); }
-            for (; fixedTime + step <= time + 1e-6; fixedTime += step)
-                foreach (var s in scripts)
-                    if (s.started && Runs(s)) Call(s, "FixedUpdate");
-            foreach (var s in scripts)
-                if (s.started && Runs(s)) Call(s, "Update");
+            for (; fixedTime + step <= time + 1e-6; fixedTime += step) Message(scripts, "FixedUpdate");
+            Message(scripts, "Update");
             foreach (var c in coroutines.ToList())
                 if (coroutines.Contains(c) && time >= c.until - 1e-6) Safe(c.Step);
             foreach (var o in doomed.ToList()) Kill(o);
@@ -55,6 +52,12 @@ namespace UnityEngine
         }
 
         static bool Runs(MonoBehaviour s) => s && s.enabled && s.gameObject.activeInHierarchy;
+
+        static void Message(List<MonoBehaviour> scripts, string method)
+        {
+            foreach (var s in scripts)
+                if (s.started && Runs(s)) Call(s, method);
+        }
 
         static void Load()
         {
