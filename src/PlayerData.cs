@@ -21,10 +21,9 @@ public class PlayerData : MonoBehaviour
         this.rotation = rotation;
     }
     /// <summary>
-    /// Despite its name this returns the stored levels in the order fuel, thrusters, suspension,
-    /// rotation.
+    /// Returns the stored levels in the order fuel, thrusters, suspension, rotation.
     /// </summary>
-    public ulong[] setData()
+    public ulong[] getData()
     {
         return new ulong[] { (ulong)fuelTank, (ulong)thrusters, (ulong)suspension, (ulong)rotation };
     }

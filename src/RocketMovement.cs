@@ -29,7 +29,7 @@ public class RocketMovement : NetworkBehaviour
         {
             return;
         }
-        gameObject.GetComponent<RocketStats>().setStats(GameObject.Find("PlayerData").gameObject.GetComponent<PlayerData>().setData());
+        gameObject.GetComponent<RocketStats>().setStats(GameObject.Find("PlayerData").gameObject.GetComponent<PlayerData>().getData());
         rb = GetComponent<Rigidbody2D>();
 
         MainBurner.Stop();

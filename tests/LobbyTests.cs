@@ -26,7 +26,7 @@ public class LobbyTests : GameTest
         Do(Enumerable.Repeat("click Canvas setFuel 1", 10).Concat(Enumerable.Repeat("click Canvas setSuspension 1", 9)).ToArray());
         Do("click Canvas setRotation 1", "click Canvas goToWaitingRoom");
         Assert.Equal(0, Get<PlayerCustomPrefab>("Canvas").skillPoints);
-        Assert.Equal(new ulong[] { 10, 1, 10, 1 }, Get<PlayerData>("PlayerData").setData());
+        Assert.Equal(new ulong[] { 10, 1, 10, 1 }, Get<PlayerData>("PlayerData").getData());
     }
 
     [Fact]
@@ -39,7 +39,7 @@ public class LobbyTests : GameTest
         Assert.True(Get<Loading>("Canvas").enabled);
         Do("click Canvas startGame");
         Assert.Contains("scene: Local", shown);
-        Assert.Equal(new ulong[] { 1, 1, 1, 2 }, Get<PlayerData>("PlayerData").setData());
+        Assert.Equal(new ulong[] { 1, 1, 1, 2 }, Get<PlayerData>("PlayerData").getData());
     }
 
     [Fact]
