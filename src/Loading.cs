@@ -14,7 +14,7 @@ public class Loading : NetworkBehaviour
     private TextMeshProUGUI playerCount;
     private float redIncrement = 0.01f, greenIncrement = 0.02f, blueIncrement = 0.03f;
     private float Red, Green, Blue;
-    private int CurrentPlayer, PreviousCurrentPlayer;
+    private int CurrentPlayerCount, PreviousPlayerCount;
     private ushort ready = 0;
     // Start is called before the first frame update
     void Start()
@@ -58,12 +58,12 @@ public class Loading : NetworkBehaviour
         {
             // When the connected count drops, one ready is taken back, so a leaving player does
             // not leave a stale ready behind.
-            CurrentPlayer = NetworkManager.Singleton.ConnectedClientsList.Count;
-            if (PreviousCurrentPlayer > CurrentPlayer && ready > 0)
+            CurrentPlayerCount = NetworkManager.Singleton.ConnectedClientsList.Count;
+            if (PreviousPlayerCount > CurrentPlayerCount && ready > 0)
             {
                 ready--;
             }
-            PreviousCurrentPlayer = CurrentPlayer;
+            PreviousPlayerCount = CurrentPlayerCount;
         }
     }
 
