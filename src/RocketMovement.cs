@@ -36,7 +36,7 @@ public class RocketMovement : NetworkBehaviour
         LeftBurner.Stop();
         RightBurner.Stop();
 
-        fuelRef = Instantiate(fuelBar, new Vector3(-7.5f, -1.5f, -0.5f), Quaternion.identity) as GameObject;
+        fuelRef = Instantiate(fuelBar, new Vector3(-7.5f, -1.5f, -0.5f), Quaternion.identity);
         fuelRef.GetComponent<fuel_bar>().setReference(gameObject);
     }
     

@@ -21,7 +21,7 @@ public class scene_manager : NetworkBehaviour
         playersReady++;
         if (playersReady == NetworkManager.Singleton.ConnectedClientsList.Count)
         {
-            base.NetworkManager.SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
+            NetworkManager.SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
         }
     }
     public void Rebuild()
@@ -32,6 +32,6 @@ public class scene_manager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     private void RebuildServerRpc()
     {
-        base.NetworkManager.SceneManager.LoadScene("Player Builder", LoadSceneMode.Single);
+        NetworkManager.SceneManager.LoadScene("Player Builder", LoadSceneMode.Single);
     }
 }
